@@ -469,20 +469,20 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int sceneBuildIndex)
         {
-            if (sceneBuildIndex < 0 || sceneBuildIndex >= Engine.buildList.Count)
-            {
-                Debug.Log("Scene " + sceneBuildIndex + " is not in the build list");
-                return;
-            }
-            Engine.pending = sceneBuildIndex;
+            Load(sceneBuildIndex, sceneBuildIndex);
         }
 
         public static void LoadScene(string sceneName)
         {
-            int index = Engine.buildList.FindIndex(s => s.name == sceneName);
-            if (index < 0)
+            Load(Engine.buildList.FindIndex(s => s.name == sceneName), sceneName);
+        }
+
+        // The scene is replaced at the end of the frame; one that the build list lacks is only logged.
+        static void Load(int index, object asked)
+        {
+            if (index < 0 || index >= Engine.buildList.Count)
             {
-                Debug.Log("Scene " + sceneName + " is not in the build list");
+                Debug.Log("Scene " + asked + " is not in the build list");
                 return;
             }
             Engine.pending = index;
