@@ -90,7 +90,7 @@ public static class Game
         var parts = name.Split('.');
         var type = parts.Length == 2 ? typeof(GamePlay).Assembly.GetType(parts[0]) : null;
         var method = type?.GetMethod(parts[1]);
-        var script = Engine.objects.Where(o => o.activeSelf).SelectMany(o => o.GetComponents<MonoBehaviour>()).FirstOrDefault(s => s.GetType() == type);
+        var script = Engine.Components<MonoBehaviour>().FirstOrDefault(s => s.GetType() == type);
         if (script == null || method == null || method.GetParameters().Length != arguments.Length)
         {
             return false;

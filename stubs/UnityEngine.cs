@@ -72,8 +72,12 @@ namespace UnityEngine
 
         static List<MonoBehaviour> Scripts(bool enabledOnly = true)
         {
-            return objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<MonoBehaviour>()
-                .Where(s => s.enabled || !enabledOnly).ToList();
+            return Components<MonoBehaviour>().Where(s => s.enabled || !enabledOnly).ToList();
+        }
+
+        public static IEnumerable<T> Components<T>()
+        {
+            return objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<T>();
         }
 
         static void Send(MonoBehaviour script, string message, bool always = false, object argument = null)
@@ -88,7 +92,7 @@ namespace UnityEngine
 
         static void Triggers()
         {
-            var colliders = objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<Collider>().Where(c => c.enabled).ToList();
+            var colliders = Components<Collider>().Where(c => c.enabled).ToList();
             var near = new HashSet<(Collider, Collider)>(colliders.SelectMany(c => colliders
                 .Where(other => other.gameObject != c.gameObject && other.GetComponent<Rigidbody>() != null
                     && Vector3.Distance(c.transform.position, other.transform.position) <= triggerReach)
@@ -111,7 +115,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Engine.objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<T>().FirstOrDefault();
+            return Engine.Components<T>().FirstOrDefault();
         }
     }
 
