@@ -13,7 +13,9 @@ public class fadescript : MonoBehaviour
 
 void OnGUI () {    
 	// Alpha starts at 1 and drops 0.1 per second, so the overlay clears in about ten seconds.
-	alpha += fadeDir * fadeSpeed * Time.deltaTime ; 
+	// OnGUI runs for several events a frame; only the repaint moves alpha.
+	if (Event.current.type == EventType.Repaint)
+		alpha += fadeDir * fadeSpeed * Time.deltaTime ; 
 	// The clamp keeps alpha within 0 to 1 once the fade ends.
 	alpha = Mathf.Clamp01 (alpha);   
 

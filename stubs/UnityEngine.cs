@@ -40,9 +40,13 @@ namespace UnityEngine
                 Send(call.script, call.method, true);
             }
             Triggers();
-            foreach (var script in Scripts())
+            foreach (var type in new[] { EventType.Layout, EventType.Repaint })
             {
-                Send(script, "OnGUI");
+                Event.current.type = type;
+                foreach (var script in Scripts())
+                {
+                    Send(script, "OnGUI");
+                }
             }
             if (pending >= 0)
             {
@@ -409,8 +413,24 @@ namespace UnityEngine
 
         public static void DrawTexture(Rect position, Texture image)
         {
-            Engine.drawn.Add((image, color.a));
+            if (Event.current.type == EventType.Repaint)
+            {
+                Engine.drawn.Add((image, color.a));
+            }
         }
+    }
+
+    public enum EventType
+    {
+        Layout = 8,
+        Repaint = 7
+    }
+
+    // The GUI event that OnGUI is being called for; each frame sends a Layout, then a Repaint.
+    public class Event
+    {
+        public static Event current = new Event();
+        public EventType type;
     }
 
     public static class PlayerPrefs
