@@ -40,10 +40,11 @@ namespace UnityEngine
                 Send(call.script, call.method, true);
             }
             Triggers();
+            var guiScripts = Scripts();
             foreach (var type in new[] { EventType.Layout, EventType.Repaint })
             {
                 Event.current.type = type;
-                foreach (var script in Scripts())
+                foreach (var script in guiScripts)
                 {
                     Send(script, "OnGUI");
                 }
@@ -422,8 +423,8 @@ namespace UnityEngine
 
     public enum EventType
     {
-        Layout = 8,
-        Repaint = 7
+        Layout,
+        Repaint
     }
 
     // The GUI event that OnGUI is being called for; each frame sends a Layout, then a Repaint.
